@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace EnergySystem
+{
+	/// <summary>
+	/// Tracks mushrooms inside the trigger; colliders without a Mushroom add null entries.
+	/// </summary>
+	public class MushroomDetector : MonoBehaviour
+	{
+		public List<Mushroom> mushrooms;
+
+		public EnergyMiner Miner { get; set; }
+
+		private void OnTriggerEnter2D(Collider2D other)
+		{
+			Mushroom mushroom = other.GetComponent<Mushroom>();
+			mushrooms.Add(mushroom);
+		}
+
+		private void OnTriggerExit2D(Collider2D other)
+		{
+			Mushroom mushroom = other.GetComponent<Mushroom>();
+			mushrooms.Remove(mushroom);
+		}
+	}
+}
