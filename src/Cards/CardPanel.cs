@@ -1,7 +1,6 @@
 using Blesses;
 using Cores;
 using Entities;
-using MEC;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UX;
 using UnityEngine.AddressableAssets;
-using MEC;
 using System;
 
 namespace Cards

@@ -1,7 +1,6 @@
 using Attribute;
 using Cores;
 using Entities;
-using MEC;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using BehaviorDesigner;
 using TMPro;
 using UX;
-using MEC;
 
 namespace Cards
 {

@@ -352,10 +352,9 @@ namespace Cores
         }
 
         /// <summary>
-        /// Gold paid at the start of the current day plus the stored bonus. It is 0 on the last
-        /// day.
+        /// Gold paid at the start of the current day plus the stored bonus, the last day included.
         /// </summary>
-        public int GoldThisDay => IsLastDay ? 0 : Config.GetDay(CurrentDay).gold + BonusGoldNextDay;
+        public int GoldThisDay => Config.GetDay(CurrentDay).gold + BonusGoldNextDay;
         
         public int GoldNextDay => IsLastDay ? 0 : Config.GetDay(CurrentDay + 1).gold + BonusGoldNextDay;
 

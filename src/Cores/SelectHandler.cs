@@ -7,6 +7,7 @@ using System.Linq;
 using Entities;
 using Abilities;
 using Cards;
+using Indicators;
 using UX;
 using System;
 

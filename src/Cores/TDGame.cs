@@ -1,4 +1,3 @@
-using Animancer.Units;
 using Cards;
 using Cysharp.Threading.Tasks;
 using Entities;

@@ -1,4 +1,3 @@
-using Kryz.Tweening;
 using UnityEngine;
 
 namespace Indicators

@@ -1,4 +1,3 @@
-using Enemies;
 using UnityEngine;
 
 namespace Maps

@@ -1,0 +1,4 @@
+namespace Cores
+{
+	public enum DayTime { Day, Night }
+}

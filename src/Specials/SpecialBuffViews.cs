@@ -1,0 +1,21 @@
+using System.Linq;
+using Cores;
+using TMPro;
+using UnityEngine;
+
+namespace Specials
+{
+	/// <summary>
+	/// Lists the special buildings standing in the battle, one a line.
+	/// </summary>
+	public class SpecialBuffViews : MonoBehaviour
+	{
+		public static SpecialBuffViews Main;
+
+		[SerializeField] TMP_Text list;
+
+		void Awake() => Main = this;
+
+		public void Reload() => list.SetText(string.Join("\n", TDGame.Battle.Specials.Select(special => special.ID)));
+	}
+}
