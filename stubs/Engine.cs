@@ -80,11 +80,12 @@ namespace UnityEngine
         {
             component.gameObject = this;
             components.Add(component);
-            // Unity's loader never leaves a serialized list null.
+            // Unity's loader never leaves a serialized list or [Serializable] class null.
             for (var type = component.GetType(); type != null; type = type.BaseType)
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && field.FieldType.IsGenericType
-                        && field.FieldType.GetGenericTypeDefinition() == typeof(List<>) && field.GetValue(component) == null)
+                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && field.GetValue(component) == null
+                        && (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>)
+                            || field.FieldType.IsDefined(typeof(SerializableAttribute)) && field.FieldType.GetConstructor(Type.EmptyTypes) != null))
                         field.SetValue(component, Activator.CreateInstance(field.FieldType));
         }
     }
