@@ -9,9 +9,11 @@ using Cores;
 using Cysharp.Threading.Tasks;
 using Effects;
 using Kryz.CharacterStats;
+using Maps;
 using Specials;
 using UnityEngine;
 using UnityEngine.AI;
+using Random = UnityEngine.Random;
 
 namespace Entities
 {
@@ -52,8 +54,8 @@ namespace Entities
 
 		NavMeshAgent agent;
 		AnimancerComponent animancer;
-		float health, shield;
-		bool dead;
+		float health, shield, lastAttackTime = float.NegativeInfinity;
+		readonly StateMachine state = new() { IsAlive = true };
 		readonly List<Effects.Effect> effects = new();
 		CustomBehavior runningBehavior;
 
@@ -81,8 +83,56 @@ namespace Entities
 
 		void Update()
 		{
-			UpdateBehavior();
+			if (UpdateBehavior() || !TDGame.InBattle || !state.IsAlive || !Attackable) return;
+			Fight();
 		}
+
+		/// <summary>
+		/// Attacks the nearest foe in range once the cooldown has run. With none in range, a unit that
+		/// moves and seeks walks to the nearest foe it sees, and a monster walks to the main tower.
+		/// </summary>
+		void Fight()
+		{
+			var foes = Team == EntityTeam.Ally ? TDGame.Battle.Enemies : TDGame.Battle.Allies;
+			state.AttackTarget = Nearest(foes, attackRange.x, attackRange.y);
+			state.HaveAttackTarget = state.AttackTarget;
+			state.IsAttackCooldown = Time.time - lastAttackTime < Config.atkCooldown / AttackSpeed.Value;
+			if (state.HaveAttackTarget)
+			{
+				if (agent) agent.ResetPath();
+				Look(state.AttackTarget.transform.position);
+				if (state.IsAttackCooldown) return;
+				lastAttackTime = Time.time;
+				state.AttackTarget.TakeDamage(Random.Range(Config.atkDamage.x, Config.atkDamage.y));
+				return;
+			}
+			if (!Movable) return;
+			if (Config is ICanFindTarget)
+			{
+				state.FindingTarget = Nearest(foes, 0, SeekRadius);
+				state.HaveFindingTarget = state.FindingTarget;
+				if (state.HaveFindingTarget)
+				{
+					Request_MoveTo(state.FindingTarget.transform.position);
+					return;
+				}
+			}
+			if (type != EntityType.Monster) return;
+			state.MainTower = TDGame.Battle.MainTower;
+			state.HaveMainTower = state.MainTower;
+			if (state.HaveMainTower) Request_MoveTo(state.MainTower.transform.position);
+		}
+
+		/// <summary>
+		/// The nearest living foe that can be hit, not nearer than min and up to max away.
+		/// </summary>
+		Entity Nearest(List<Entity> foes, float min, float max) => foes
+			.Where(foe => foe && foe.state.IsAlive && foe.Config is IHaveHP)
+			.Select(foe => (foe, distance: Vector2.Distance(transform.position, foe.transform.position)))
+			.Where(pair => pair.distance >= min && pair.distance <= max)
+			.OrderBy(pair => pair.distance)
+			.Select(pair => pair.foe)
+			.FirstOrDefault();
 
 		/// <summary>
 		/// With none running, the first behaviour that should enter starts. The running one ends on
@@ -186,8 +236,8 @@ namespace Entities
 		/// </summary>
 		public void OnStartDeath(bool isKilled)
 		{
-			if (dead) return;
-			dead = true;
+			if (!state.IsAlive) return;
+			state.IsAlive = false;
 			OnDeath?.Invoke(this);
 			TDGame.Battle.RemoveEntity(this);
 			Destroy(gameObject);
