@@ -34,8 +34,6 @@ namespace UnityEngine
         /// <summary>Components of that type on active objects.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object =>
             Engine.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().ToArray();
-
-        public override string ToString() => name;
     }
 
     public sealed class GameObject : Object
