@@ -170,9 +170,14 @@ namespace Tests
         public void MinerClaimsMushroomAndDropsEnergy()
         {
             Do("ui Map1", "ui Card2", "click -3 1.8", "wait 2");
-            var miner = Unit("minion_miner");
             var mushroom = Object.FindObjectsOfType<Mushroom>().Single(m => m.transform.position.x == -3);
-            Assert.NotNull(mushroom.Miner);
+            Assert.Same(Unit("minion_miner"), mushroom.Miner.Self);
+
+            // A miner that dies frees its mushroom for the next one.
+            Unit("minion_miner").TakeDamage(10000);
+            Do("wait 4", "ui Card2", "click -3 1.8", "wait 2");
+            var miner = Unit("minion_miner");
+            Assert.Same(miner, mushroom.Miner.Self);
             bool EnergyByMiner() => Object.FindObjectsOfType<Energy>().Any(e => Vector2.Distance(e.transform.position, miner.FootPosition) < 1);
             Do("wait 8.9");
             Assert.False(EnergyByMiner());
@@ -208,9 +213,12 @@ namespace Tests
             Assert.Empty(Units("tower_001"));
             Assert.Single(Units("main_tower"));
 
-            Do("ui Leave", "wait 0.1");
+            Do("ui Tab.Special", "ui Card1", "click 0 -3", "wait 0.5", "ui Leave", "wait 0.1");
             Assert.True(GameObject.Find("Map1"));
             Assert.Empty(Units("main_tower"));
+            Assert.DoesNotContain("Specials:", Screen);
+            Do("ui Leave");
+            Assert.Contains("no UI object named Leave on screen", Log);
             Do("ui Map2", "wait 0.1");
             Assert.Contains("Day: 1/2", Screen);
         }

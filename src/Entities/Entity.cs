@@ -83,7 +83,7 @@ namespace Entities
 
 		void Update()
 		{
-			if (UpdateBehavior() || !TDGame.InBattle || !state.IsAlive || !Attackable) return;
+			if (!state.IsAlive || UpdateBehavior() || !TDGame.InBattle || !Attackable) return;
 			Fight();
 		}
 
@@ -232,12 +232,14 @@ namespace Entities
 		public void ClearShield() => shield = 0;
 
 		/// <summary>
-		/// Runs once, from a kill or from the end of the night.
+		/// Runs once, from a kill or from the end of the night. The running behaviour ends with its unit.
 		/// </summary>
 		public void OnStartDeath(bool isKilled)
 		{
 			if (!state.IsAlive) return;
 			state.IsAlive = false;
+			runningBehavior?.OnEnd();
+			runningBehavior = null;
 			OnDeath?.Invoke(this);
 			TDGame.Battle.RemoveEntity(this);
 			Destroy(gameObject);

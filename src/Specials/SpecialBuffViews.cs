@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Specials
 {
 	/// <summary>
-	/// Lists the special buildings standing in the battle, one a line.
+	/// Lists the special buildings standing in the battle, one a line; nothing once the battle is over.
 	/// </summary>
 	public class SpecialBuffViews : MonoBehaviour
 	{
@@ -16,6 +16,6 @@ namespace Specials
 
 		void Awake() => Main = this;
 
-		public void Reload() => list.SetText(string.Join("\n", TDGame.Battle.Specials.Select(special => special.ID)));
+		public void Reload() => list.SetText(TDGame.InBattle ? string.Join("\n", TDGame.Battle.Specials.Select(special => special.ID)) : "");
 	}
 }
