@@ -71,6 +71,9 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        public static int DOKill(this Component target) =>
+            Tween.running.RemoveAll(tween => tween.target == target);
+
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
             var start = target.position;

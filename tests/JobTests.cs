@@ -94,6 +94,12 @@ namespace Tests
 
             Do("ui Tab.Hero", "ui Card1", "click -3 -1", "wait 2", "click -3 -1", "rclick 3 3", "wait 4");
             Assert.True(Distance(Unit("hero_prince"), new Vector2(3, 3)) < .1f);
+
+            // A unit that dies while it is being moved leaves the selection.
+            Do("click -4 0", "ui Move");
+            Unit("tower_001").TakeDamage(10000);
+            Do("rclick 0 0");
+            Assert.Null(SelectHandler.Main.SelectedEntity);
         }
 
         [Fact]
@@ -119,6 +125,10 @@ namespace Tests
             Assert.Equal(6, Battle.TotalMonstersThisTurn);
             Assert.Equal(6, Battle.Monsters.Count);
             Assert.All(Battle.Monsters, monster => Assert.True(Mathf.Abs(monster.transform.position.x) > 9));
+            var converted = Battle.Monsters[0];
+            Battle.SwitchTeam(converted);
+            converted.TakeDamage(10000);
+            Assert.Equal(1, Battle.TotalKilledMonstersThisTurn);
 
             KillMonsters();
             Assert.Contains("WIN DAY 1!", Log);
@@ -161,7 +171,8 @@ namespace Tests
             Vector2 at = energy.transform.position;
             Do($"click {at.x} {at.y}");
             Assert.Contains("Gold: 300", Screen);
-            Do("wait 0.6");
+            // A second click near the end of its flight pays nothing more.
+            Do("wait 0.4", "click 14 8.1", "wait 0.6");
             Assert.Contains("Gold: 325", Screen);
             Assert.False(energy.gameObject.activeSelf);
         }
@@ -169,6 +180,8 @@ namespace Tests
         [Fact]
         public void MinerClaimsMushroomAndDropsEnergy()
         {
+            // The detector's layer (8) meets units too, as in Unity's default layer matrix.
+            Physics2D.IgnoreLayerCollision(8, 0, false);
             Do("ui Map1", "ui Card2", "click -3 1.8", "wait 2");
             var mushroom = Object.FindObjectsOfType<Mushroom>().Single(m => m.transform.position.x == -3);
             Assert.Same(Unit("minion_miner"), mushroom.Miner.Self);

@@ -86,12 +86,15 @@ namespace Cards
         }
 
         /// <summary>
-        /// async void means a load that fails cannot be awaited or caught. A late load can also set
-        /// a sprite for a card this view no longer shows.
+        /// async void means a load that fails cannot be awaited or caught. A late load for a card
+        /// this view no longer shows is dropped.
         /// </summary>
         async void LoadArt()
         {
-            entityImg.sprite = await Addressables.LoadAssetAsync<Sprite>($"art_{Card.id}");
+            var card = Card;
+            var sprite = await Addressables.LoadAssetAsync<Sprite>($"art_{card.id}");
+            if (Card == card)
+                entityImg.sprite = sprite;
         }
 
         #region ==========Actions==============

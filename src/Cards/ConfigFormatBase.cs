@@ -34,7 +34,7 @@ namespace Cards
         [HideIf(nameof(DisableAgent))]
         public float moveSpeed;
 
-        [HideIf(nameof(DisableAttack))]
+        [HideIf(nameof(DisableAttackFilter))]
         public AttackableFilter attackable;
         [HideIf(nameof(DisableAttack))]
         public AttackType atkType = AttackType.None;

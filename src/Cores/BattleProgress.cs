@@ -228,8 +228,8 @@ namespace Cores
         }
 
         /// <summary>
-        /// Removing the main tower ends the battle as a defeat. Removing a monster counts toward
-        /// the night's kill target.
+        /// Removing the main tower ends the battle as a defeat. Removing a monster that is still
+        /// an enemy counts toward the night's kill target.
         /// </summary>
         public void RemoveEntity(Entity entity)
         {
@@ -261,8 +261,9 @@ namespace Cores
                     break;
                 
                 case EntityType.Monster:
-                    Monsters.Remove(entity);
-                    OnEnemyDeath(entity);
+                    // A monster converted by SwitchTeam was counted when it changed sides.
+                    if (Monsters.Remove(entity))
+                        OnEnemyDeath(entity);
                     break;
             }
         }

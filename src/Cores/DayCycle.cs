@@ -27,6 +27,8 @@ namespace Cores
         /// </summary>
         public void SetTime(DayTime time)
         {
+            // A fade still running would go on writing the color after the new one ends.
+            mainLight.DOKill();
             switch (time)
             {
                 case DayTime.Day:

@@ -61,14 +61,16 @@ namespace Cores
 		Entity _selectedEntity;
 		bool IsSelectingEntity;
 		bool IsSelectingMovable;
+		bool IsUnselectingDead;
 
 		public Entity SelectedEntity
 		{
 			get => _selectedEntity;
 			set
 			{
-				// Selection cannot change while a place, move or cast is running.
-				if (EntityPlacer.Main.InProgress) return;
+				// Selection cannot change while a place, move or cast is running, unless the
+				// selected entity dies.
+				if (EntityPlacer.Main.InProgress && !IsUnselectingDead) return;
 
 				if (_selectedEntity == value) return;
 
@@ -103,7 +105,12 @@ namespace Cores
 			}
 		}
 
-		void UnSelect(Entity entity) => SelectedEntity = null;
+		void UnSelect(Entity entity)
+		{
+			IsUnselectingDead = true;
+			SelectedEntity = null;
+			IsUnselectingDead = false;
+		}
 
 		public void ShowAttackRange(Entity entity)
 		{

@@ -71,7 +71,8 @@ namespace EnergySystem
 		
 		private void OnMouseUpAsButton()
 		{
-			fallTween?.Kill();
+			// Also stops the flight of an earlier click, so the value is added once.
+			transform.DOKill();
 			AudioManager.Main.PlayPickupEnergy();
 			spriteRenderer.DOFade(0.15f, 0.5f);
 			// Flies to a fixed screen corner, and gold is added only when the flight completes.

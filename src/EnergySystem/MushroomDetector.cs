@@ -4,7 +4,7 @@ using UnityEngine;
 namespace EnergySystem
 {
 	/// <summary>
-	/// Tracks mushrooms inside the trigger; colliders without a Mushroom add null entries.
+	/// Tracks mushrooms inside the trigger; colliders without a Mushroom are skipped.
 	/// </summary>
 	public class MushroomDetector : MonoBehaviour
 	{
@@ -15,7 +15,8 @@ namespace EnergySystem
 		private void OnTriggerEnter2D(Collider2D other)
 		{
 			Mushroom mushroom = other.GetComponent<Mushroom>();
-			mushrooms.Add(mushroom);
+			if (mushroom)
+				mushrooms.Add(mushroom);
 		}
 
 		private void OnTriggerExit2D(Collider2D other)
