@@ -21,7 +21,7 @@ namespace Cores
 		/// Off-map spot the moving entity is parked at while its preview follows the cursor, so it
 		/// does not collide with its own preview.
 		/// </summary>
-		static readonly Vector2 RaDao = new (1000,1000);
+		static readonly Vector2 OffMapPosition = new (1000,1000);
 		public enum Mode
 		{
 			Place,
@@ -122,7 +122,7 @@ namespace Cores
 			previewOld.PreviewFor(EntityToMove.ID, CancelMovePosition);
 			previewOld.SetColor(oldColor);
 
-			EntityToMove.Teleport(RaDao);
+			EntityToMove.Teleport(OffMapPosition);
 			UIManager.Main.tipView.Show(UX.TipContext.ChoosePlaceToMove);
 
 			InMode = Mode.Move;
