@@ -193,9 +193,9 @@ namespace Cores
 
 			List<RaycastResult> raycastResults = new List<RaycastResult>();
 
-			PointerEventData eventSystem = new PointerEventData(EventSystem.current);
-			eventSystem.position = Input.mousePosition;
-			EventSystem.current.RaycastAll(eventSystem, raycastResults);
+			PointerEventData eventData = new PointerEventData(EventSystem.current);
+			eventData.position = Input.mousePosition;
+			EventSystem.current.RaycastAll(eventData, raycastResults);
 
 
 			if (raycastResults.Any())
@@ -222,9 +222,9 @@ namespace Cores
 				{
 					List<RaycastResult> raycastResults = new List<RaycastResult>();
 
-					PointerEventData eventSystem = new PointerEventData(EventSystem.current);
-					eventSystem.position = Input.mousePosition;
-					EventSystem.current.RaycastAll(eventSystem, raycastResults);
+					PointerEventData eventData = new PointerEventData(EventSystem.current);
+					eventData.position = Input.mousePosition;
+					EventSystem.current.RaycastAll(eventData, raycastResults);
 
 
 					if (raycastResults.Any())

@@ -116,7 +116,7 @@ namespace Indicators
 	public abstract class Splat : MonoBehaviour
 	{
 		protected Indicator Manager;
-		public abstract Vector2 SetPosition(Vector2 localPosition);
+		public abstract Vector2 SetPosition(Vector2 mousePosition);
 
 		public void SetManager(Indicator manager)
 		{
