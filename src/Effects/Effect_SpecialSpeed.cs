@@ -22,7 +22,7 @@ namespace Effects
 		private readonly Dictionary<Entity, StatModifier> AttackSpeedModifiers = new Dictionary<Entity, StatModifier>();
 		public Effect_SpecialSpeed()
 		{
-			duration = 0f;
+			duration = Infinity;
 			CardConfig config = CardsConfig.GetCard("special_speed");
 			float moveSpeed = config.CustomValue("move_speed");
 			MoveSpeedModifier = new StatModifier(moveSpeed, StatModType.PercentAdd);
