@@ -66,13 +66,12 @@ namespace Cards
         {
             for (int i = 0; i < cardViews.Count; i++)
             {
-                var index = i;
-                var exist = index < DisplayCards.Count;
+                var exist = i < DisplayCards.Count;
                 // Views with no card on this page are hidden.
                 cardViews[i].gameObject.SetActive(exist);
                 if (exist)
                 {
-                    var card = DisplayCards[index];
+                    var card = DisplayCards[i];
                     cardViews[i].SetData(card);
                 }
             }
@@ -128,7 +127,6 @@ namespace Cards
         /// </summary>
         public void RecalculateUsable()
         {
-            var placing = EntityPlacer.Main.InProgress;
             foreach (var card in DisplayCards)
             {
                 card.RecalculateUsable();

@@ -148,8 +148,7 @@ namespace Cores
             // Levels are loaded by address "level_" plus the level id, so each level needs a
             // LevelConfig with that address.
             var address = $"level_{TDGame.LevelID}";
-            var config = await Addressables.LoadAssetAsync<LevelConfig>(address);
-            Config = config;
+            Config = await Addressables.LoadAssetAsync<LevelConfig>(address);
         }
 
         void LoadCards()

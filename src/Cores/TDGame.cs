@@ -41,7 +41,7 @@ namespace Cores
         public void TestAgent()
         {
             var agentObj = new GameObject();
-            var agent = agentObj.AddComponent<NavMeshAgent>();
+            agentObj.AddComponent<NavMeshAgent>();
         }
 
         async void Awake()
